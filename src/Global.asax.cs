@@ -32,6 +32,7 @@ namespace Mvc3Demo
 
 		protected void Application_Start()
 		{
+			log4net.Config.XmlConfigurator.Configure();
 			AreaRegistration.RegisterAllAreas();
 			RegisterGlobalFilters(GlobalFilters.Filters);
 			RegisterRoutes(RouteTable.Routes);

@@ -9,7 +9,6 @@ using MVC3Demo.Bll.Models;
 using Mvc3Demo.Models;
 using Mvc3Demo.Common;
 using MvcContrib.UI.Grid;
-using MvcContrib.UI.Grid.ActionSyntax;
 
 namespace Mvc3Demo.Controllers
 {

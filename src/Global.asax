@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Mvc3Demo.MvcApplication" Language="C#" %>
