@@ -93,6 +93,7 @@ namespace Mvc3Demo.Tests
 		{
 			client.Dispose();
 			Run(Path.Combine(RepositoryRoot, "site.sh"), "stop", port.ToString());
+			Directory.Delete(Root, true);
 		}
 	}
 }
