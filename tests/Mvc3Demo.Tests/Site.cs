@@ -48,7 +48,7 @@ namespace Mvc3Demo.Tests
 
 		public HttpResponseMessage Send(HttpMethod method, string path, string referer = null, string name = null, bool ajax = false)
 		{
-			var request = new HttpRequestMessage(method, path.StartsWith("http") ? path : Url(path));
+			var request = new HttpRequestMessage(method, Url(path));
 			if (ajax)
 				request.Headers.Add("X-Requested-With", "XMLHttpRequest");
 			if (referer != null)
