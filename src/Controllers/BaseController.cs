@@ -92,7 +92,7 @@ namespace Mvc3Demo.Controllers
             try
             {
                 // getting current URL for use by redirect
-                PortalCookie.Set("UrlDataCookie", "RedirectUrl", Request.UrlReferrer.ToString());
+                PortalCookie.Set("UrlDataCookie", "RedirectUrl", (Request.UrlReferrer == null) ? Url.Action("Index") : Request.UrlReferrer.ToString());
 
                 // get the entity to pass confirmation details as a model
                 ConfirmationViewModel cvm = new ConfirmationViewModel();
@@ -291,7 +291,7 @@ namespace Mvc3Demo.Controllers
         // Stores the redirect url, gets the entity and loads its view data. 
         protected E GetEditData(int id)
         {
-            PortalCookie.Set("UrlDataCookie", "RedirectUrl", Request.UrlReferrer.ToString());
+            PortalCookie.Set("UrlDataCookie", "RedirectUrl", (Request.UrlReferrer == null) ? Url.Action("Index") : Request.UrlReferrer.ToString());
 
             // Get the Entity
             E entity = dbEntitySet.Find(id);
@@ -505,7 +505,7 @@ namespace Mvc3Demo.Controllers
                 property.SetValue(entity, Convert.ChangeType(DateTime.Now, property.PropertyType), null);
 
             property = entity.GetType().GetProperty("AddedDate");
-            if (property != null)
+            if (isNew && property != null)
                 property.SetValue(entity, Convert.ChangeType(DateTime.Now, property.PropertyType), null);
         }
 

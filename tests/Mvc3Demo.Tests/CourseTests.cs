@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Mvc3Demo.Tests
@@ -18,7 +19,7 @@ namespace Mvc3Demo.Tests
 
 	public class CourseSite : Site
 	{
-		public CourseSite() : base(8182, null)
+		public CourseSite() : base(8182, "INSERT INTO Courses (Name, ModifiedDate, AddedDate) VALUES ('Algebra', '2020-01-01', '2020-01-01');")
 		{
 		}
 	}
@@ -81,6 +82,13 @@ namespace Mvc3Demo.Tests
 			Assert.Contains("Zythology", details);
 			Assert.Contains(DateTime.Now.ToString("yyyy"), details);
 			Assert.DoesNotContain("<html", details);
+
+			// Opened without a referrer, the edit form saves back to the list and keeps the date the course was added.
+			string addedDate = Regex.Match(site.Get("/Course/Edit/1"), "name=\"AddedDate\" type=\"hidden\" value=\"(.*?)\"").Groups[1].Value;
+			Assert.Equal("/", site.PostRedirect("/Course/Edit/1", "Algebra", WebUtility.HtmlDecode(addedDate)));
+			Assert.Contains("1 record(s) Updated Successfully!", site.Get("/"));
+			Assert.Contains("2020", site.Get("/Course/Details/1"));
+			Assert.Contains("action=\"/Course/Delete/1\"", site.Get("/Course/Delete/1"));
 
 			Assert.Contains("action=\"/Course/Delete/" + id + "\"", site.Get("/Course/Delete/" + id, List));
 			HttpResponseMessage partial = site.Send(HttpMethod.Get, "/Course/Delete/" + id, List, null, true);

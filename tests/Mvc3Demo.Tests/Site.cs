@@ -46,7 +46,7 @@ namespace Mvc3Demo.Tests
 			return "http://127.0.0.1:" + port + path;
 		}
 
-		public HttpResponseMessage Send(HttpMethod method, string path, string referer = null, string name = null, bool ajax = false)
+		public HttpResponseMessage Send(HttpMethod method, string path, string referer = null, string name = null, bool ajax = false, string addedDate = null)
 		{
 			var request = new HttpRequestMessage(method, Url(path));
 			if (ajax)
@@ -54,7 +54,12 @@ namespace Mvc3Demo.Tests
 			if (referer != null)
 				request.Headers.Referrer = new Uri(Url(referer));
 			if (name != null)
-				request.Content = new FormUrlEncodedContent(new Dictionary<string, string> { { "Name", name } });
+			{
+				var fields = new Dictionary<string, string> { { "Name", name } };
+				if (addedDate != null)
+					fields.Add("AddedDate", addedDate);
+				request.Content = new FormUrlEncodedContent(fields);
+			}
 			return client.SendAsync(request).Result;
 		}
 
@@ -65,10 +70,10 @@ namespace Mvc3Demo.Tests
 			return response.Content.ReadAsStringAsync().Result;
 		}
 
-		// Posts a name, expects a redirect and returns where it leads.
-		public string PostRedirect(string path, string name = null)
+		// Posts a name and, as the edit form does, the date added; expects a redirect and returns where it leads.
+		public string PostRedirect(string path, string name = null, string addedDate = null)
 		{
-			HttpResponseMessage response = Send(HttpMethod.Post, path, null, name ?? "");
+			HttpResponseMessage response = Send(HttpMethod.Post, path, null, name ?? "", false, addedDate);
 			Assert.Equal(HttpStatusCode.Found, response.StatusCode);
 			return response.Headers.Location.ToString();
 		}
