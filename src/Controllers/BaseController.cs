@@ -213,12 +213,12 @@ namespace Mvc3Demo.Controllers
                     int recordsAffected = db.SaveChanges();
                     return recordsAffected;
                 }
-                else return -2;
+                else return ConstString.ERROR_INVALID_OBJECT_INT;
             }
             catch (Exception oEx)
             {
                 logManager.Error("Error in Controller", oEx);
-                return -1;
+                return ConstString.ERROR_INT;
             }
         }
 
@@ -236,12 +236,12 @@ namespace Mvc3Demo.Controllers
                     int recordsAffected = db.SaveChanges();
                     return recordsAffected;
                 }
-                else return -2;
+                else return ConstString.ERROR_INVALID_OBJECT_INT;
             }
             catch (Exception oEx)
             {
                 logManager.Error("Db Related Error Occured", oEx);
-                return -1;
+                return ConstString.ERROR_INT;
             }
         }
 
@@ -322,9 +322,9 @@ namespace Mvc3Demo.Controllers
 
         protected int AddCreateSatusMessage(bool? DoNotRedirect, int recordsAffected)
         {
-            if(recordsAffected == -1) 
+            if(recordsAffected == ConstString.ERROR_INT) 
                 AddToMessage("Error: No record(s) Created!", MessageTypes.Error);
-            else if(recordsAffected == -2) 
+            else if(recordsAffected == ConstString.ERROR_INVALID_OBJECT_INT) 
                 AddToMessage("Warning: Some record(s) yet to be filled!", MessageTypes.Warning);
             else if(DoNotRedirect.HasValue && DoNotRedirect.Value == true)
                 AddToMessage(recordsAffected + " record(s) Created Successfully!", MessageTypes.Success);
@@ -342,9 +342,9 @@ namespace Mvc3Demo.Controllers
 
         protected int AddEditStatusMessage(bool? DoNotRedirect, int recordsAffected)
         {
-            if(recordsAffected == -1) 
+            if(recordsAffected == ConstString.ERROR_INT) 
                 AddToMessage("Error: No record(s) Updated!", MessageTypes.Error);
-            else if(recordsAffected == -2) 
+            else if(recordsAffected == ConstString.ERROR_INVALID_OBJECT_INT) 
                 AddToMessage("Warning: Some record(s) yet to be filled!", MessageTypes.Warning);
             else if(DoNotRedirect.HasValue && DoNotRedirect.Value == true)
                 AddToMessage(recordsAffected + " record(s) Updated Successfully!", MessageTypes.Success);
@@ -370,7 +370,7 @@ namespace Mvc3Demo.Controllers
                 GridSortOptions = gridSortOptions,
                 DefaultSortColumn = sortColumn,
                 Page = page,
-                PageSize = 50
+                PageSize = ConstString.PAGE_SIZE
             };
 
             return pagedViewModel;
@@ -391,7 +391,7 @@ namespace Mvc3Demo.Controllers
                 GridSortOptions = gridSortOptions,
                 DefaultSortColumn = sortColumn,
                 Page = page,
-                PageSize = 50
+                PageSize = ConstString.PAGE_SIZE
             };
 
             return pagedViewModel;
