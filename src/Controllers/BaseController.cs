@@ -92,7 +92,7 @@ namespace Mvc3Demo.Controllers
             try
             {
                 // getting current URL for use by redirect
-                PortalCookie.Set("UrlDataCookie", "RedirectUrl", (Request.UrlReferrer == null) ? Url.Action("Index") : Request.UrlReferrer.ToString());
+                PortalCookie.Set(ConstString.URL_DATA, ConstString.URL_REDIRECT_TO, (Request.UrlReferrer == null) ? Url.Action("Index") : Request.UrlReferrer.ToString());
 
                 // get the entity to pass confirmation details as a model
                 ConfirmationViewModel cvm = new ConfirmationViewModel();
@@ -185,7 +185,7 @@ namespace Mvc3Demo.Controllers
         // Redirects to the stored url when it points to this site, otherwise to the index page.
         private ActionResult RedirectToStoredUrl()
         {
-            string url = PortalCookie.Get("UrlDataCookie", "RedirectUrl");
+            string url = PortalCookie.Get(ConstString.URL_DATA, ConstString.URL_REDIRECT_TO);
             if (!string.IsNullOrEmpty(url))
             {
                 if (Url.IsLocalUrl(url))
@@ -282,7 +282,7 @@ namespace Mvc3Demo.Controllers
         // Stores the redirect url and loads the view data for a new entity. 
         protected void GetCreateData()
         {
-            PortalCookie.Set("UrlDataCookie", "RedirectUrl", (Request.UrlReferrer == null) ? Request.RawUrl.ToString() : Request.UrlReferrer.ToString());
+            PortalCookie.Set(ConstString.URL_DATA, ConstString.URL_REDIRECT_TO, (Request.UrlReferrer == null) ? Request.RawUrl.ToString() : Request.UrlReferrer.ToString());
 
             LoadAddViewBags();
         }
@@ -291,7 +291,7 @@ namespace Mvc3Demo.Controllers
         // Stores the redirect url, gets the entity and loads its view data. 
         protected E GetEditData(int id)
         {
-            PortalCookie.Set("UrlDataCookie", "RedirectUrl", (Request.UrlReferrer == null) ? Url.Action("Index") : Request.UrlReferrer.ToString());
+            PortalCookie.Set(ConstString.URL_DATA, ConstString.URL_REDIRECT_TO, (Request.UrlReferrer == null) ? Url.Action("Index") : Request.UrlReferrer.ToString());
 
             // Get the Entity
             E entity = dbEntitySet.Find(id);
@@ -496,15 +496,15 @@ namespace Mvc3Demo.Controllers
 
         protected void UpdateTrackingData<T>(T entity, bool isNew)
         {
-            var property = entity.GetType().GetProperty("ModifiedBy");
+            var property = entity.GetType().GetProperty(ConstString.PROPERTY_MODIFY_BY);
             if (property != null)
                 property.SetValue(entity, Convert.ChangeType(User.Identity.Name, property.PropertyType), null);
 
-            property = entity.GetType().GetProperty("ModifiedDate");
+            property = entity.GetType().GetProperty(ConstString.PROPERTY_MODIFY_DATE);
             if (property != null)
                 property.SetValue(entity, Convert.ChangeType(DateTime.Now, property.PropertyType), null);
 
-            property = entity.GetType().GetProperty("AddedDate");
+            property = entity.GetType().GetProperty(ConstString.PROPERTY_ADDED_DATE);
             if (isNew && property != null)
                 property.SetValue(entity, Convert.ChangeType(DateTime.Now, property.PropertyType), null);
         }
