@@ -311,7 +311,7 @@ namespace Mvc3Demo.Controllers
         protected int GetCreatePostBackData(E entity, bool? DoNotRedirect)
         {
             int recordsAffected = CreateEntity(entity);
-            return AddCreateSatusMessage(DoNotRedirect, recordsAffected);
+            return AddCreateStatusMessage(DoNotRedirect, recordsAffected);
         }
 
         internal BaseController<E> AddToViewBag(string name, SelectList value)
@@ -320,7 +320,7 @@ namespace Mvc3Demo.Controllers
             return this;
         }
 
-        protected int AddCreateSatusMessage(bool? DoNotRedirect, int recordsAffected)
+        protected int AddCreateStatusMessage(bool? DoNotRedirect, int recordsAffected)
         {
             if(recordsAffected == ConstString.ERROR_INT) 
                 AddToMessage("Error: No record(s) Created!", MessageTypes.Error);
