@@ -118,8 +118,7 @@ namespace Mvc3Demo.Controllers
         {
             try
             {
-                E entity = GetEditData(id);
-                return View(entity);
+                return View(GetEditData(id));
             }
             catch (Exception oEx)
             {
@@ -267,8 +266,7 @@ namespace Mvc3Demo.Controllers
         {
             try
             {
-                E entity = dbEntitySet.Find(id);
-                return entity;
+                return dbEntitySet.Find(id);
             }
             catch (Exception oEx)
             {
@@ -282,7 +280,7 @@ namespace Mvc3Demo.Controllers
         // Stores the redirect url and loads the view data for a new entity. 
         protected void GetCreateData()
         {
-            PortalCookie.Set(ConstString.URL_DATA, ConstString.URL_REDIRECT_TO, (Request.UrlReferrer == null) ? Request.RawUrl.ToString() : Request.UrlReferrer.ToString());
+            PortalCookie.Set(ConstString.URL_DATA, ConstString.URL_REDIRECT_TO, (Request.UrlReferrer == null) ? Request.RawUrl : Request.UrlReferrer.ToString());
 
             LoadAddViewBags();
         }
@@ -363,7 +361,7 @@ namespace Mvc3Demo.Controllers
         {
             ShowCurrentMessage();
 
-            PagedViewModel<E> pagedViewModel = new PagedViewModel<E>
+            return new PagedViewModel<E>
             {
                 ViewData = this.ViewData,
                 Query = dbEntitySet,
@@ -372,8 +370,6 @@ namespace Mvc3Demo.Controllers
                 Page = page,
                 PageSize = ConstString.PAGE_SIZE
             };
-
-            return pagedViewModel;
         }
 
         // 
@@ -384,7 +380,7 @@ namespace Mvc3Demo.Controllers
         {
             ShowCurrentMessage();
 
-            PagedViewModel<E> pagedViewModel = new PagedViewModel<E>
+            return new PagedViewModel<E>
             {
                 ViewData = this.ViewData,
                 Query = dbQuery,
@@ -393,8 +389,6 @@ namespace Mvc3Demo.Controllers
                 Page = page,
                 PageSize = ConstString.PAGE_SIZE
             };
-
-            return pagedViewModel;
         }
 
         // 
@@ -471,11 +465,9 @@ namespace Mvc3Demo.Controllers
                 string[] strSubSummary = strSummaries[0].Split('|');
 
                 int inmtype;
-                bool bConverted = int.TryParse(strSubSummary[1], out inmtype);
-                if (bConverted == true)
+                if (int.TryParse(strSubSummary[1], out inmtype))
                 {
-                    CommonMessage oCMessage = new CommonMessage(strSubSummary[0], (MessageTypes)inmtype);
-                    return oCMessage;
+                    return new CommonMessage(strSubSummary[0], (MessageTypes)inmtype);
                 }
             }
             return null;
